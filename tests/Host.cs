@@ -16,6 +16,8 @@ namespace MoreCosmetics.Tests
         // The mod loader adds the plug-in once, before any test touches the game.
         static Host() => StartLog = Capture(() => new GameObject().AddComponent<Plugin>());
 
+        // Does nothing itself: calling it runs the static constructor, for tests that reach the
+        // plug-in's code without another call through Host.
         public static void Start() { }
 
         public static string Capture(Action action)
