@@ -19,9 +19,9 @@ namespace MoreCosmetics
             _checked = true;
 
             var bones = skin._hatRenderer.bones;
-            // Bone 1 must match HeadBone in Cosmetics; an absent array entry or destroyed
-            // transform is reported as "missing".
-            var name = bones.Length > 1 && bones[1] ? bones[1].name : "missing";
+            // An absent array entry or destroyed transform is reported as "missing".
+            var name = bones.Length > Cosmetics.HeadBone && bones[Cosmetics.HeadBone]
+                ? bones[Cosmetics.HeadBone].name : "missing";
             if (name == "Head")
                 Plugin.Log.LogInfo("Hat renderer bone 1 is Head, as expected");
             else

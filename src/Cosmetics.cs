@@ -23,7 +23,7 @@ namespace MoreCosmetics
     {
         public static readonly List<(CosmeticData data, Mesh mesh)> Loaded = new();
 
-        const int HeadBone = 1;
+        internal const int HeadBone = 1;
 
         public static void LoadAll(Mesh template)
         {
@@ -53,9 +53,8 @@ namespace MoreCosmetics
             try
             {
                 var poses = template ? template.bindposes : null;
-                // More than one pose is required so that index 1 (HeadBone) exists in the
-                // template.
-                if (poses != null && poses.Length > 1)
+                // The template must have a pose at index HeadBone.
+                if (poses != null && poses.Length > HeadBone)
                 {
                     Plugin.Log.LogInfo($"Using bind poses from '{template.name}'");
                     return poses;
